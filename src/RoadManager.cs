@@ -6,7 +6,6 @@ using App.Src.Road;
 using System.Collections;
 using DG.Tweening;
 using Kit;
-using Kit.Inject;
 
 /// <summary>
 /// Keeps a queue of live road pieces in build order, so the oldest piece is always at the head for

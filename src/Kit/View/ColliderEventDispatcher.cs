@@ -51,8 +51,7 @@ namespace Kit.View
         private Dictionary<String, ColliderTagListener> mListeners;
 
         /// <summary>
-        /// Creates the dictionary lazily but never adds an entry, so this returns the listener
-        /// already stored for the tag, or null.
+        /// Creates the dictionary lazily and returns the tag's listener, stored on first request.
         /// </summary>
         public ColliderTagListener FilterTag(string tag)
         {

@@ -51,7 +51,7 @@ namespace Kit.View
         private Dictionary<String, TriggerTagListener> mListeners;
 
         /// <summary>
-        /// Never inserts, so it returns an already stored listener for the tag or null.
+        /// Returns the tag's listener, stored on first request.
         /// </summary>
         public TriggerTagListener FilterTag(string tag)
         {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using strange.extensions.injector.api;
 using strange.extensions.injector.impl;
-using strange.extensions.mediation.api;
-using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using Kit;
 using Logic;

@@ -14,8 +14,8 @@ namespace App.Src.Road
         {
             // Injection must run before carService is used below.
             Kit.Singleton<Logic.Components.GameManager>.Instance.Inject(this, false);
-            // Ints 0 to 5; one index for both sprites so the two halves show the same car.
-            var r = Random.Range(0, 6);
+            // Car ids 1 to 6; one id for both sprites so the two halves show the same car.
+            var r = Random.Range(1, 7);
             CarUpSprite.sprite = carService.GetCar(r).Res.Get();
             CarDownSprite.sprite = carService.GetCar(r).Res.Get();
         }

@@ -1,9 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using Kit.Maths;
 using Kit.Utils;
-using Kit.Font;
-using Kit.Extensions.XString;
 
 namespace App.Src.Road
 {

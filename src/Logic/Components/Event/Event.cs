@@ -1,4 +1,4 @@
-using strange.extensions.mediation.api;
+using ProtoBuf;
 using strange.extensions.signal.impl;
 using System;
 using System.Collections.Generic;

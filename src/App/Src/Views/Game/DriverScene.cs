@@ -1,4 +1,3 @@
-using Kit.Maths;
 using Kit.Utils;
 using Script.Kit.Utils;
 using UnityEngine;
@@ -7,6 +6,7 @@ using Script.App.Src.System;
 using DG.Tweening;
 using App.Src.Views.UI;
 using Kit.XDebug;
+using PadStatus = App.Src.Views.Game.GamePad.PadStatus;
 
 namespace App.Src.Views.Game
 {

@@ -6,6 +6,7 @@ using Kit;
 using Kit.View;
 using UnityEngine;
 using UnityEngine.UI;
+using XDebug = Kit.XDebug;
 
 namespace App.Src.Views.Game
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using App.Res;
 using App.Src.Component;
 using Script.App.Src.System;
 using DG.Tweening;
@@ -10,6 +9,7 @@ using Kit.Utils;
 using Kit.View;
 using UnityEngine;
 using UnityEngine.UI;
+using XDebug = Kit.XDebug;
 
 using TMPro;
 

@@ -3,6 +3,7 @@ using Kit;
 using Kit.View;
 using UnityEngine;
 using UnityEngine.UI;
+using XDebug = Kit.XDebug;
 using Share;
 
 using TMPro;

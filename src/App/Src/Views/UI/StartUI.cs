@@ -6,6 +6,7 @@ using Kit.View;
 using Share;
 using UnityEngine;
 using UnityEngine.UI;
+using XDebug = Kit.XDebug;
 
 namespace App.Src.Views.UI
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Kit.XDebug;
-using Linked;
 using Logic;
 using Logic.Components;
 using Script.Kit.Utils;

@@ -1,0 +1,9 @@
+namespace Kit.View
+{
+    public interface IPauseable
+    {
+        void Pause();
+
+        void Resume();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Kit.View
+{
+    public interface IResetable
+    {
+        void XReset();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Kit.View
+{
+    public enum ViewType
+    {
+        View,
+        Dialog
+    }
+}

@@ -1,0 +1,9 @@
+namespace Script.App.Src.System
+{
+    public enum CarStatue
+    {
+        Stop,
+        PreStart,
+        Start
+    }
+}
