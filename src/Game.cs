@@ -11,8 +11,8 @@ using UnityEngine;
 /// </summary>
 public class Game : Singleton<Game>
 {
-    public float TurnSpeed = 180;
-    public float TurnAcc = 180;
+    public float TurnSpeed = 60;
+    public float TurnAcc = 120;
     public float forwardSpeed = 10;
     public Material RoadMaterial;
     public Material RoadMaterialForward;

@@ -362,7 +362,14 @@ namespace UnityEngine
                 {
                     var dot = f[1].IndexOf('.');
                     var component = made[f[0]].GetComponent(ComponentType(f[1].Substring(0, dot)));
-                    var field = component.GetType().GetField(f[1].Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    var name = f[1].Substring(dot + 1);
+                    var field = component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    if (field == null)
+                    {
+                        var property = component.GetType().GetProperty(name);
+                        property.SetValue(component, FieldValue(property.PropertyType, f[3], made));
+                        continue;
+                    }
                     field.SetValue(component, FieldValue(field.FieldType, f[3], made));
                 }
             }
@@ -379,6 +386,10 @@ namespace UnityEngine
 
         private static object FieldValue(Type type, string value, Dictionary<string, GameObject> made)
         {
+            if (type == typeof(string))
+            {
+                return value.Trim('"');
+            }
             if (type == typeof(bool))
             {
                 return bool.Parse(value);
