@@ -109,7 +109,12 @@ public class GameJobsTest : GameTest
         Host.Wait(1);
         Assert.Equal("0", Scene.pad.Mileage.text);
         Assert.True(Host.Touch(CarUp, "Roads/RoadFlag(Clone)"));
-        Host.Wait(5);
+        Host.Wait(3);
+        var bonus = Host.Find("Roads").transform.Cast<Transform>().Where(p => p.name == "Road Piece").Skip(5).Take(3).ToList();
+        Assert.Equal(new[] { 3, 3, 3 }, bonus.Select(p => p.Cast<Transform>().Count(c => c.name == "RoadCoin(Clone)")));
+        Assert.Equal(new[] { 4.33f, 4.27f, 4.2f }, bonus.Select(p => p.GetComponent<MeshFilter>().mesh.vertices)
+            .Select(v => (float)System.Math.Round((v[v.Length - 1] - v[v.Length - 2]).magnitude, 2)));
+        Host.Wait(2);
         Assert.True(firstPiece == null, "the opening piece is removed 25 behind");
         Assert.InRange(long.Parse(Scene.pad.Mileage.text), 45, 55);
         Host.Wait(5);

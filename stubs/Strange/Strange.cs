@@ -123,7 +123,7 @@ namespace strange.extensions.signal.impl
     }
 
     /// <summary>A listener added twice runs once; a once-listener runs on the next Dispatch only.</summary>
-    public class SignalListeners<TAction> where TAction : Delegate
+    internal class SignalListeners<TAction> where TAction : Delegate
     {
         private readonly List<TAction> listeners = new List<TAction>();
         private readonly List<TAction> once = new List<TAction>();

@@ -108,7 +108,7 @@ namespace UnityEngine
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
-        public Vector2[] uv { get; private set; } = new Vector2[0];
+        private Vector2[] uv = new Vector2[0];
 
         public void SetVertices(List<Vector3> list) => vertices = list.ToArray();
 

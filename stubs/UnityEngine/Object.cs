@@ -149,7 +149,7 @@ namespace UnityEngine
 
         public override string name { get => owner.name; set => owner.name = value; }
 
-        public string tag { get => owner.tag; set => owner.tag = value; }
+        public string tag => owner.tag;
 
         public Component GetComponent(Type type) => owner.GetComponent(type);
 

@@ -13,8 +13,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-
         public void Invoke() => new List<UnityAction>(listeners).ForEach(l => l());
     }
 }
@@ -97,9 +95,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value { get; set; }
-
-        internal override string Describe() => "Slider " + value;
+        internal override string Describe() => "Slider";
     }
 
     public static class LayoutRebuilder
