@@ -57,16 +57,19 @@ public class KitJobsTest : GameTest
 
         seen.Clear();
         var tick = new Logic.Components.Event.Event("tick");
-        tick.AddMainListener(() => seen.Add("tick"));
+        tick.AddListener(() => seen.Add("tick"));
+        tick.AddMainListener(() => seen.Add("main tick"));
         tick.Dispatch();
         var pair = new Event<int, string>("pair");
-        pair.AddMainListener((a, b) => seen.Add(a + b));
+        pair.AddListener((a, b) => seen.Add(a + b));
+        pair.AddMainListener((a, b) => seen.Add("main " + a + b));
         pair.Dispatch(1, "a");
         var triple = new Event<int, string, bool>("triple");
-        triple.AddMainListener((a, b, c) => seen.Add(a + b + c));
+        triple.AddListener((a, b, c) => seen.Add(a + b + c));
+        triple.AddMainListener((a, b, c) => seen.Add("main " + a + b + c));
         triple.RemoveMainListener(null);
         triple.Dispatch(2, "b", true);
-        Assert.Equal(new[] { "tick", "1a", "2bTrue" }, seen);
+        Assert.Equal(new[] { "main tick", "tick", "main 1a", "1a", "main 2bTrue", "2bTrue" }, seen);
 
         var bus = new ProtoEventBus();
         var got = new List<ProtoA>();

@@ -122,44 +122,29 @@ namespace strange.extensions.signal.impl
         public virtual void RemoveAllListeners() => BaseListener = null;
     }
 
-    /// <summary>A listener added twice runs once; a once-listener runs on the next Dispatch only.</summary>
+    /// <summary>A listener added twice runs once.</summary>
     internal class SignalListeners<TAction> where TAction : Delegate
     {
         private readonly List<TAction> listeners = new List<TAction>();
-        private readonly List<TAction> once = new List<TAction>();
 
-        public void Add(TAction callback, bool onlyOnce)
+        public void Add(TAction callback)
         {
-            var list = onlyOnce ? once : listeners;
-            if (!list.Contains(callback))
+            if (!listeners.Contains(callback))
             {
-                list.Add(callback);
+                listeners.Add(callback);
             }
         }
 
-        public void Remove(TAction callback)
-        {
-            listeners.Remove(callback);
-            once.Remove(callback);
-        }
+        public void Remove(TAction callback) => listeners.Remove(callback);
 
-        public void Run(Action<TAction> call)
-        {
-            var onceNow = once.ToList();
-            once.Clear();
-            listeners.ToList().Concat(onceNow).ToList().ForEach(call);
-        }
+        public void Run(Action<TAction> call) => listeners.ToList().ForEach(call);
     }
 
     public class Signal : BaseSignal
     {
         private readonly SignalListeners<Action> listeners = new SignalListeners<Action>();
 
-        public void AddListener(Action callback) => listeners.Add(callback, false);
-
-        public void AddOnce(Action callback) => listeners.Add(callback, true);
-
-        public void RemoveListener(Action callback) => listeners.Remove(callback);
+        public void AddListener(Action callback) => listeners.Add(callback);
 
         public void Dispatch() => listeners.Run(l => l());
     }
@@ -168,9 +153,7 @@ namespace strange.extensions.signal.impl
     {
         private readonly SignalListeners<Action<T>> listeners = new SignalListeners<Action<T>>();
 
-        public void AddListener(Action<T> callback) => listeners.Add(callback, false);
-
-        public void AddOnce(Action<T> callback) => listeners.Add(callback, true);
+        public void AddListener(Action<T> callback) => listeners.Add(callback);
 
         public void RemoveListener(Action<T> callback) => listeners.Remove(callback);
 
@@ -181,11 +164,7 @@ namespace strange.extensions.signal.impl
     {
         private readonly SignalListeners<Action<T, K>> listeners = new SignalListeners<Action<T, K>>();
 
-        public void AddListener(Action<T, K> callback) => listeners.Add(callback, false);
-
-        public void AddOnce(Action<T, K> callback) => listeners.Add(callback, true);
-
-        public void RemoveListener(Action<T, K> callback) => listeners.Remove(callback);
+        public void AddListener(Action<T, K> callback) => listeners.Add(callback);
 
         public void Dispatch(T arg1, K arg2) => listeners.Run(l => l(arg1, arg2));
     }
@@ -194,11 +173,7 @@ namespace strange.extensions.signal.impl
     {
         private readonly SignalListeners<Action<T, K, L>> listeners = new SignalListeners<Action<T, K, L>>();
 
-        public void AddListener(Action<T, K, L> callback) => listeners.Add(callback, false);
-
-        public void AddOnce(Action<T, K, L> callback) => listeners.Add(callback, true);
-
-        public void RemoveListener(Action<T, K, L> callback) => listeners.Remove(callback);
+        public void AddListener(Action<T, K, L> callback) => listeners.Add(callback);
 
         public void Dispatch(T arg1, K arg2, L arg3) => listeners.Run(l => l(arg1, arg2, arg3));
     }

@@ -29,7 +29,6 @@ namespace UberLogger
 
     public class LogInfo
     {
-        public string Channel;
         public string Message;
         public List<LogStackFrame> Callstack;
     }
@@ -67,7 +66,6 @@ namespace UberLogger
             }
             var info = new LogInfo
             {
-                Channel = channel,
                 Message = line,
                 Callstack = new StackTrace(true).GetFrames()
                     .Where(f => f.GetMethod()?.DeclaringType?.Namespace != "UberLogger")
