@@ -180,8 +180,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(IEnumerator routine, MonoBehaviour owner)
         {
-            var coroutine = new Coroutine { owner = owner };
-            coroutine.routines.Push(routine);
+            var coroutine = new Coroutine { owner = owner, routine = routine };
             Step(coroutine);
             if (!coroutine.done)
             {
@@ -192,39 +191,20 @@ namespace UnityEngine
 
         private static void Step(Coroutine co)
         {
-            while (true)
+            try
             {
-                var top = co.routines.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    co.done = true;
-                    return;
-                }
-                if (!moved)
-                {
-                    co.routines.Pop();
-                    if (co.routines.Count == 0)
-                    {
-                        co.done = true;
-                        return;
-                    }
-                    continue;
-                }
-                if (top.Current is IEnumerator nested)
-                {
-                    co.routines.Push(nested);
-                    continue;
-                }
-                co.waitFor = top.Current;
+                co.done = !co.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                co.done = true;
+            }
+            if (!co.done)
+            {
+                co.waitFor = co.routine.Current;
                 co.readyFrame = FrameCount + 1;
-                co.resumeAt = Now + (top.Current is WaitForSeconds wait ? wait.seconds : 0);
-                return;
+                co.resumeAt = Now + (co.waitFor is WaitForSeconds wait ? wait.seconds : 0);
             }
         }
 
@@ -243,7 +223,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            return co.waitFor is WaitUntil until ? until.predicate() : !(co.waitFor is Coroutine other) || other.done;
+            return !(co.waitFor is WaitUntil until) || until.predicate();
         }
 
         private static void RunCoroutines(bool endOfFrame)

@@ -185,7 +185,7 @@ namespace UnityEngine
 
     public class Coroutine
     {
-        internal readonly Stack<IEnumerator> routines = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal MonoBehaviour owner;
         internal object waitFor;
         internal double resumeAt;
