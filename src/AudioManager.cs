@@ -16,6 +16,7 @@ public class AudioManager : Singleton<AudioManager> {
     private float musicVolume = 1;
     private float soundVolume = 1;
     private int poolCount = 3;
+    private Tween stopMusicTween;
     public bool SoundOff { get;private set; }
 
     protected override void GameSetup()
@@ -32,6 +33,8 @@ public class AudioManager : Singleton<AudioManager> {
     public  void PlayMusic(AudioResource clip,bool loop = true) {
         Kit.XDebug.XLogger.Debug("play  music "+clip.path);
         if (SoundOff) return;
+        // A stop still fading out would otherwise end the new track when it completes.
+        stopMusicTween?.Kill();
 
         // With nothing playing, the new clip starts at volume 0 and fades up to musicVolume over 3
         // seconds. Otherwise the current track fades to 0 over 1 second, then the clip is swapped
@@ -76,7 +79,7 @@ public class AudioManager : Singleton<AudioManager> {
             return;
         }
 
-        DOTween.To(() => musicAudioSource.volume, value => {
+        stopMusicTween = DOTween.To(() => musicAudioSource.volume, value => {
             musicAudioSource.volume = value;
         }, 0, 3).OnComplete(()=> {
             musicAudioSource.Stop();

@@ -218,6 +218,7 @@ public class GameJobsTest : GameTest
         Assert.Contains("OtherCar (0.00, 0.00, 0.00) anchored (2", Show("CarsUI/Road"));
         Host.Wait(1);
         Assert.Contains("Car (0.00, 0.00, 0.00) anchored (0.00, 0.00) | Image Car3", Show("CarsUI/Road"));
+        Assert.Contains("AudioSource BackgroundShop playing", Show("AudioManager"));
         Tap("CarsUI/OK");
         Host.Wait(0.1f);
         Assert.Null(Host.Find("CarsUI"));
@@ -371,6 +372,13 @@ public class GameJobsTest : GameTest
         var content = Show("DebugSettingDialog/RootView/ContentLayout");
         Assert.Contains("Label (0.00, 0.00, 0.00) anchored (0.00, -30.00) | Text \"test\"", content);
         Assert.Contains("Value (0.00, 0.00, 0.00) anchored (200.00, -30.00) | Slider", content);
+
+        ViewManager.Instance.DestoryView<DebugSettingDialog>();
+        var again = ViewManager.Instance.Show<DebugSettingDialog>();
+        Host.Frame(1f / 60);
+        Assert.Same(again, ViewManager.Instance.GetView<DebugSettingDialog>());
+        again.AddContextView<UnityEngine.UI.Slider>("second");
+        Assert.Contains("Label (0.00, 0.00, 0.00) anchored (0.00, -90.00) | Text \"second\"", Show("DebugSettingDialog/RootView/ContentLayout"));
     }
 
     [Fact]

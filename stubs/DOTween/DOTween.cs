@@ -167,6 +167,16 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        /// <summary>Stops the tween where it is, with no OnComplete.</summary>
+        public static void Kill(this Tween tween)
+        {
+            tween.done = true;
+            DOTween.active.Remove(tween);
+        }
+    }
+
     public static class TweenSettingsExtensions
     {
         public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween

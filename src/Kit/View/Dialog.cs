@@ -17,8 +17,7 @@ namespace Kit.View
         protected RectTransform RootView;
         protected RectTransform Btns;
         /// <summary>
-        /// Every content row uses this same position, so rows added later sit on top of earlier
-        /// ones.
+        /// Position of the next content row; each row moves it 60 down.
         /// </summary>
         private Vector2 contentViewPoint = new Vector2(0, -30f);
 
@@ -67,11 +66,11 @@ namespace Kit.View
             labelView.rectTransform.sizeDelta = new Vector2(200, 50);
 
             var valueView = UIUtil.GenUIItem<T>("Value");
-            // Position set before parenting, unlike the label; x 200 puts the value just right of
-            // the label.
-            valueView.Trans.anchoredPosition = contentViewPoint + new Vector2(200, 0);
+            // Parented first, like the label; x 200 puts the value just right of the label.
             valueView.Trans.SetParent(ContentLayout);
+            valueView.Trans.anchoredPosition = contentViewPoint + new Vector2(200, 0);
             valueView.Trans.sizeDelta = new Vector2(200, 50);
+            contentViewPoint += new Vector2(0, -60f);
 
             return valueView.View;
         }

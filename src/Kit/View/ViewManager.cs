@@ -64,8 +64,12 @@ namespace Kit.View
 
         public void OnViewDestory(RootView view)
         {
-            // Removes whatever is registered under this type, whichever instance it holds.
-            RemoveView(view.GetType());
+            // Removes the entry only while it still holds this instance, so a late destroy does not
+            // drop a newer view of the same type.
+            if (views.TryGetValue(view.GetType(), out var current) && current == view)
+            {
+                RemoveView(view.GetType());
+            }
         }
         
         private RootView RemoveView(Type type)

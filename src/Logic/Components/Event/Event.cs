@@ -262,7 +262,7 @@ namespace Logic.Components.Event {
             BaseProtoEvent signal = null;
             // Lookup uses the exact runtime type, so a derived proto does not reach listeners
             // registered for its base type. RemoveListener also creates the signal for its type.
-            EventSignals.TryGetValue(proto.GetType(), out signal);
+            lock (EventSignals) EventSignals.TryGetValue(proto.GetType(), out signal);
             if (signal == null) {
                 Debug.Log("drop proto for no listener: " + proto);
                 return;

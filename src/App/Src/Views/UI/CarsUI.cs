@@ -309,10 +309,10 @@ namespace App.Src.Views.UI
                 if (needReward)
                 {
                     TalkingDataGA.OnEvent("ClickAdsVideoSuccess");
-                    // A completed reward video adds 50 coins. The buttons are not refreshed here,
-                    // so a locked car stays unaffordable on screen until it is picked again.
+                    // A completed reward video adds 50 coins, and the buttons follow the new total.
                     userService.AddCoin(50);
                     Coins.text = userService.Me.Coins.ToString();
+                    UpdateBtn();
                 }
                 
             });
