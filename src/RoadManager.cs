@@ -275,12 +275,12 @@ public class RoadManager : XBehaviour {
         // Edge colliders are tagged RoadEdge so collisions with them can be told apart from other
         // objects.
         var Left = new GameObject("Left Mesh", typeof(MeshRenderer), typeof(MeshFilter), typeof(MeshCollider));
-        Left.tag = "RoadEdge";
+        Left.tag = App.Src.Tags.RoadEdge;
         piece.ColiderLeft.name = "Left";
         Left.transform.SetParent(obj.transform);
         Left.GetComponent<MeshCollider>().sharedMesh = piece.ColiderLeft;
         var Right = new GameObject("Right Mesh", typeof(MeshRenderer), typeof(MeshFilter), typeof(MeshCollider));
-        Right.tag = "RoadEdge";
+        Right.tag = App.Src.Tags.RoadEdge;
         piece.ColiderRight.name = "Right";
         Right.transform.SetParent(obj.transform);
         Right.GetComponent<MeshCollider>().sharedMesh = piece.ColiderRight;

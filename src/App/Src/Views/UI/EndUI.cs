@@ -163,7 +163,7 @@ namespace App.Src.Views.UI
 
         private void OpenTaptap()
         {
-            Application.OpenURL("https://www.taptap.com/app/YOUR_APP_ID");
+            Application.OpenURL(Constances.TaptapUrl);
         }
 
         private void ShowLeaderboard()
