@@ -188,7 +188,7 @@ public class RoadManager : XBehaviour {
     private void GenPointRoad() {
         // Spreads the width change over three pieces in equal steps; with current width 2 and
         // target 5, the pieces end at 3, 4 and 5.
-        float width = Monitor.GetRoadWdith(RoadLenghtCount); ;
+        float width = Monitor.GetRoadWdith(RoadLenghtCount);
         var count = 3;
         var tmp = (width - currentWidth) / count;
         width = currentWidth + tmp;

@@ -83,7 +83,7 @@ public class RoadPiece {
         to2 = to + new Vector2(-todic.y, todic.x).normalized * toWidth;
 
         // The heading turns in equal steps from start to end direction across count segments.
-        Vector2 pre = ((Vector2)todic.normalized - fromDic.normalized) / count;
+        Vector2 pre = (todic.normalized - fromDic.normalized) / count;
         int vb = 0;
         vertices.Add(new Vector3(from1.x, from1.y, 0));
         vertices.Add(new Vector3(from2.x, from2.y, 0));

@@ -28,48 +28,44 @@ namespace Logic {
         /// Unlike the other DelayCall overloads, this one has no ObserveOn step.
         /// </summary>
         public static System.IDisposable DelayCall<T, K>(Action<T, K> func, T t, K k, long milliSeonds) {
-            IDisposable disposable = Observable.Timer(TimeSpan.FromMilliseconds(milliSeonds))
+            return Observable.Timer(TimeSpan.FromMilliseconds(milliSeonds))
                 .Subscribe(x => {
                     func(t, k);
                 }, e => {
                     Debug.LogException(e);
                 });
-            return disposable;
         }
         /** 延迟执行 执行时间不确定*/
         public static System.IDisposable DelayCall(Action func, long milliSeonds) {
             // The delay is in milliseconds. Disposing the returned handle before it fires cancels
             // the call.
-            IDisposable disposable = Observable.Timer(TimeSpan.FromMilliseconds(milliSeonds))
+            return Observable.Timer(TimeSpan.FromMilliseconds(milliSeonds))
                 .ObserveOn(Scheduler.CurrentThread)
                 .Subscribe(x => {
                     func();
                 }, e => {
                     Debug.LogException(e);
                 });
-            return disposable;
         }
 
         public static System.IDisposable DelayCall<T >(Action<T> func,T t, long milliSeonds) {
-            IDisposable disposable = Observable.Timer(TimeSpan.FromMilliseconds(milliSeonds))
+            return Observable.Timer(TimeSpan.FromMilliseconds(milliSeonds))
                 .ObserveOn(Scheduler.CurrentThread)
                 .Subscribe(x => {
                     func(t);
                 }, e => {
                     Debug.LogException(e);
                 });
-            return disposable;
         }
 
         public static System.IDisposable DelayCall<T ,K,L>(Action<T, K,L> func, T t, K k, L l,long milliSeonds) {
-            IDisposable disposable = Observable.Timer(TimeSpan.FromMilliseconds(milliSeonds))
+            return Observable.Timer(TimeSpan.FromMilliseconds(milliSeonds))
                 .ObserveOn(Scheduler.CurrentThread)
                 .Subscribe(x => {
                     func(t,k,l);
                 }, e => {
                     Debug.LogException(e);
                 });
-            return disposable;
         }
 
         /// <summary>
@@ -157,14 +153,13 @@ namespace Logic {
         public static System.IDisposable RepeadCall(Action func, long milliSeonds) {
             // The first call comes after one full interval. Calls repeat until the returned handle
             // is disposed.
-            IDisposable disposable = Observable.Interval(TimeSpan.FromMilliseconds(milliSeonds))
+            return Observable.Interval(TimeSpan.FromMilliseconds(milliSeonds))
                 .ObserveOn(Scheduler.CurrentThread)
                 .Subscribe(x => {
                     func();
                 }, e => {
                     Debug.LogException(e);
                 });
-            return disposable;
         }
 
        

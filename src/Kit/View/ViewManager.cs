@@ -40,15 +40,14 @@ namespace Kit.View
 
             var target = createViewForType<T> ();
             target.name = typeof (T).Name;
-            var cmp = bindComponent<T> (target);
-            return cmp;
+            return bindComponent<T> (target);
         }
 
         public T GetView<T> () where T : RootView
         {
             views.TryGetValue (typeof (T), out var view);
             // A type with no entry yields null rather than throwing.
-            return ((T)view);
+            return (T)view;
         }
 
         public void OnViewStart(RootView startView)

@@ -47,8 +47,7 @@ namespace Script.Kit.Utils
                 return default(T);
             }
 
-            T obj = JSON.ToObject<T>(json);
-            return obj;
+            return JSON.ToObject<T>(json);
         }
 
         public static void SetJsonData(string key,object data)
