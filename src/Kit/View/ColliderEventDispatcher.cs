@@ -14,7 +14,7 @@ namespace Kit.View
         public event Action<Collision> OnStay;
         public event Action<Collision> OnExit;
 
-        internal void OnTriggerEnter(Collision other)
+        internal void OnCollisionEnter(Collision other)
         {
             if (OnEnter != null)
             {
@@ -22,7 +22,7 @@ namespace Kit.View
             }
         }
 
-        internal void OnTriggerStay(Collision other)
+        internal void OnCollisionStay(Collision other)
         {
             if (OnStay != null)
             {
@@ -30,7 +30,7 @@ namespace Kit.View
             }
         }
 
-        internal void OnTriggerExit(Collision other)
+        internal void OnCollisionExit(Collision other)
         {
             if (OnExit != null)
             {
@@ -82,7 +82,7 @@ namespace Kit.View
                 if (listener != null)
                 {
                     // Broadcast subscribers always fire before the tag listener.
-                    listener.OnTriggerEnter(other);
+                    listener.OnCollisionEnter(other);
                 }
             }
         }
@@ -100,7 +100,7 @@ namespace Kit.View
                 mListeners.TryGetValue(other.gameObject.tag, out listener);
                 if (listener != null)
                 {
-                    listener.OnTriggerStay(other);
+                    listener.OnCollisionStay(other);
                 }
             }
         }
@@ -118,7 +118,7 @@ namespace Kit.View
                 mListeners.TryGetValue(other.gameObject.tag, out listener);
                 if (listener != null)
                 {
-                    listener.OnTriggerExit(other);
+                    listener.OnCollisionExit(other);
                 }
             }
         }

@@ -196,16 +196,16 @@ namespace Logic.Components.Event {
         /// Listener runs before OnceListener. OnceListener is cleared after the call, so each
         /// once-callback fires on a single dispatch.
         /// </summary>
-        new public void Dispatch(T type1) {
+        new public void Dispatch(T message) {
             if (Listener != null) {
-                Listener(type1);
+                Listener(message);
             }
             if (OnceListener != null) {
-                OnceListener(type1);
+                OnceListener(message);
             }
             OnceListener = null;
             // Listeners of the BaseSignal side receive the value boxed in an object array.
-            object[] param = new object[] { type1 };
+            object[] param = new object[] { message };
             base.Dispatch(param);
         }
 
