@@ -8,8 +8,8 @@ using Script.App.Src.System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game's jobs, each started as the example starts it.</summary>
-public class GameJobsTest : GameTest
+/// <summary>The game's features, each started as the example starts it.</summary>
+public class GamePlayTest : GameTest
 {
     private const string Pad = "DriverScene/pad/";
     private const string CarUp = "DriverScene/game/Car/CarUp";

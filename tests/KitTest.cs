@@ -15,8 +15,8 @@ using Script.Kit.Utils;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The kit's jobs, each started by a caller's call or by adding the component.</summary>
-public class KitJobsTest : GameTest
+/// <summary>The kit's parts, each started by a caller's call or by adding the component.</summary>
+public class KitTest : GameTest
 {
     private class ProtoA : IExtensible
     {
@@ -139,7 +139,7 @@ public class KitJobsTest : GameTest
         using var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
         var text = reader.ReadToEnd();
         Assert.Contains("[zenlevio] to the file" + System.Environment.NewLine + "Kit.XDebug.XLogger.Debug", text);
-        Assert.Contains("KitJobsTest.XLoggerPrintsOnTheChannelAndAppendsToTheDatedFile (at ", text);
+        Assert.Contains("KitTest.XLoggerPrintsOnTheChannelAndAppendsToTheDatedFile (at ", text);
     }
 
     [Fact]
